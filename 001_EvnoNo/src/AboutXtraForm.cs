@@ -1,7 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using DevExpress.Utils.Controls;
-using DevExpress.XtraEditors.ViewInfo;
 using Microsoft.Win32;
 using BelbeRel;
 using System;

@@ -22,7 +22,7 @@ namespace EvnoNo
 
             using ( SqlDataAccess sqlDataAccess = new SqlDataAccess( ) )
             {
-                count = sqlDataAccess.ExecuteScalar<int>( sqlTransaction, command: @"  select	count(*)
+                count = sqlDataAccess.ExecuteScalar<int>( sqlTransaction, 0, commandText: @"  select	count(*)
 		            from	BRATAZAListProfile
                     where   List = @List
                             and Name = @Name",
@@ -40,7 +40,7 @@ namespace EvnoNo
         {
             using ( SqlDataAccess sqlDataAccess = new SqlDataAccess( ) )
             {
-                sqlDataAccess.ExecuteNonQuery( sqlTransaction, command: @"  insert 
+                sqlDataAccess.ExecuteNonQuery( sqlTransaction, commandText: @"  insert 
                     into    BRATAZAListProfile(List, Name, XmlProfile) 
                     values  (@List, @Name, @XmlProfile)",
                     parameters: new SqlParameter[]
@@ -57,7 +57,7 @@ namespace EvnoNo
         {
             using ( SqlDataAccess sqlDataAccess = new SqlDataAccess( ) )
             {
-                sqlDataAccess.ExecuteNonQuery( sqlTransaction, command: @"  update  BRATAZAListProfile 
+                sqlDataAccess.ExecuteNonQuery( sqlTransaction, commandText: @"  update  BRATAZAListProfile 
                     set     XmlProfile = @XmlProfile
                     where   List = @List
                             and Name = @Name",
@@ -79,7 +79,7 @@ namespace EvnoNo
 
             using ( SqlDataAccess sqlDataAccess = new SqlDataAccess( ) )
             {
-                sqlDataAccess.Fill( sqlTransaction, listProfileDataSet.ListProfile, command: @"  select	List, Name, XmlProfile
+                sqlDataAccess.Fill( sqlTransaction, listProfileDataSet.ListProfile, query: @"  select	List, Name, XmlProfile
 		            from	BRATAZAListProfile
                     where   List = @List
                     order by Name",
