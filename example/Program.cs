@@ -52,10 +52,12 @@ namespace Example
             items.Columns.Add("Saldo", typeof(decimal));
             items.Columns.Add("Peso", typeof(double));
             items.Columns.Add("Taxa", typeof(double));
-            items.Rows.Add("Café", 0.65m, 120, 15.5m, 0.25, 0.23);
-            items.Rows.Add("Pastel de nata", 1.10m, 48, -3.2m, 0.08, 0.13);
-            items.Rows.Add("Sumo de laranja", 2.50m, 12345, -120m, 0.3, 0.06);
+            items.Columns.Add("Código", typeof(string));
+            items.Rows.Add("Café", 0.65m, 120, 15.5m, 0.25, 0.23, "C01");
+            items.Rows.Add("Pastel de nata", 1.10m, 48, -3.2m, 0.08, 0.13, "P02");
+            items.Rows.Add("Sumo de laranja", 2.50m, 12345, -120m, 0.3, 0.06, "S03");
             _grid.DataSource = items;
+            View.Columns["Código"].Visible = false;
             Controls.Add(_grid);
             Controls.Add(_calcEdit);
             Controls.Add(_menu);
@@ -64,7 +66,7 @@ namespace Example
             {
                 Product = new AboutLabelControl(Product, new Font("Tahoma", 12F, FontStyle.Bold), Color.Navy, new Point(128, 60)),
                 ProductSymbol = new AboutLabelControl("T", new Font("Tahoma", 24F), Color.FromArgb(227, 108, 10), new Point(288, 30)),
-                Version = Application.ProductVersion
+                Version = typeof(MainForm).Assembly.GetName().Version.ToString()
             }.ShowDialog(this));
             Add("Colunas", "Valor como moeda", () => DevExpressHelper.SetColumnAsCurrency(View.Columns["Valor"]));
             Add("Colunas", "Peso como número", () => DevExpressHelper.SetColumnAsNumeric(View.Columns["Peso"]));

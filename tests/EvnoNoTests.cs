@@ -156,14 +156,12 @@ namespace Tests
         [Fact]
         public void PrintWritesTheRowsToThePrinterAndPreviewShowsThem()
         {
-            string pdfs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
-            int before = Directory.Exists(pdfs) ? Directory.GetFiles(pdfs).Length : 0;
             GridView view = Grid();
             var form = new Form();
             form.Controls.Add(view.GridControl);
-            DevExpressHelper.Print(view);
-            for (int i = 0; i < 200 && (!Directory.Exists(pdfs) || Directory.GetFiles(pdfs).Length == before); i++) Thread.Sleep(100);
-            Assert.Equal(before + 1, Directory.GetFiles(pdfs).Length);
+            string pdf = MilaRiaTests.Printed(1, () => DevExpressHelper.Print(view)).Single();
+            Assert.Contains("Amount", pdf);
+            Assert.Contains("Rui", pdf);
 
             DevExpressHelper.ShowPrintPreview(view);
             Form preview = Application.OpenForms.Cast<Form>().Last();

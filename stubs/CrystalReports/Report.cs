@@ -179,6 +179,7 @@ namespace CrystalDecisions.Windows.Forms
             Multiline = true;
             ReadOnly = true;
             ScrollBars = ScrollBars.Both;
+            BackColor = Color.White;
             Font = new Font(FontFamily.GenericMonospace, 10);
         }
 

@@ -125,7 +125,7 @@ namespace DevExpress.XtraGrid
                     float x = e.MarginBounds.Left;
                     foreach (GridColumn column in columns)
                     {
-                        e.Graphics.DrawString(text(column), font, Brushes.Black, new RectangleF(x, y, column.Width, height));
+                        e.Graphics.DrawString(text(column), font, Brushes.Black, x, y);
                         x += column.Width;
                     }
                     y += height;
