@@ -17,7 +17,7 @@ namespace Tests
     /// <summary>Runs against the SQL Server stand-in named by the connection string in App.config.</summary>
     public class DatabaseTests : IDisposable
     {
-        private static readonly string ConnectionString = ConfigurationManager.OpenExeConfiguration(typeof(DatabaseTests).Assembly.Location)
+        internal static readonly string ConnectionString = ConfigurationManager.OpenExeConfiguration(typeof(DatabaseTests).Assembly.Location)
             .ConnectionStrings.ConnectionStrings["Database"].ConnectionString;
         private readonly SqlConnection _connection = new SqlConnection(ConnectionString);
         private readonly string _list = Guid.NewGuid().ToString("N");

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using System.Diagnostics;
@@ -80,8 +79,7 @@ namespace Tests
         [Fact]
         public void PrintDatabaseLogonReadsTheRowsWithOrWithoutParameters()
         {
-            var connection = new SqlConnectionStringBuilder(ConfigurationManager.OpenExeConfiguration(typeof(MilaRiaTests).Assembly.Location)
-                .ConnectionStrings.ConnectionStrings["Database"].ConnectionString);
+            var connection = new SqlConnectionStringBuilder(DatabaseTests.ConnectionString);
             using (var sql = new SqlConnection(connection.ConnectionString))
             {
                 sql.Open();

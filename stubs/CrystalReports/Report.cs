@@ -16,7 +16,7 @@ using CrystalDecisions.Shared;
 
 namespace CrystalDecisions.Shared
 {
-    public enum PaperOrientation { DefaultPaperOrientation, Portrait, Landscape }
+    public enum PaperOrientation { DefaultPaperOrientation, Landscape }
 
     public class ConnectionInfo
     {
@@ -127,7 +127,7 @@ namespace CrystalDecisions.CrystalReports.Engine
         }
 
         /// <summary>The report's text: parameters replaced, and each line that names a table once per row of it.</summary>
-        public List<string> Render()
+        internal List<string> Render()
         {
             var tables = Database.Tables.ToDictionary(t => t.Name, Rows);
             string Values(string line) => Parameter.Replace(line, m => Convert.ToString(ParameterFields[m.Groups[1].Value].CurrentValues.FirstOrDefault()?.Value));

@@ -2,7 +2,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.IO;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
@@ -80,7 +79,7 @@ namespace DevExpress.XtraEditors
             set
             {
                 _editValue = value;
-                Image = value is byte[] bytes ? Image.FromStream(new MemoryStream(bytes)) : value as Image;
+                Image = value as Image;
             }
         }
     }

@@ -49,7 +49,6 @@ namespace DevExpress.XtraGrid
     {
         private readonly DataGridView _table = new DataGridView();
         private readonly Label _groupPanel = new Label();
-        private GridView _mainView;
         private object _dataSource;
 
         public GridControl()
@@ -70,14 +69,11 @@ namespace DevExpress.XtraGrid
             _groupPanel.BackColor = SystemColors.ControlDark;
             Controls.Add(_table);
             Controls.Add(_groupPanel);
-            MainView = new GridView();
+            MainView = new GridView { GridControl = this };
+            RefreshView();
         }
 
-        public GridView MainView
-        {
-            get => _mainView;
-            set { _mainView = value; value.GridControl = this; RefreshView(); }
-        }
+        public GridView MainView { get; }
 
         public object DataSource
         {
@@ -229,7 +225,7 @@ namespace DevExpress.XtraGrid.Export
 
 namespace DevExpress.XtraGrid.Views.Grid
 {
-    public enum GroupFooterShowMode { Hidden, VisibleIfExpanded, VisibleAlways }
+    public enum GroupFooterShowMode { Hidden, VisibleIfExpanded }
 
     public class GridOptionsView
     {
@@ -253,10 +249,10 @@ namespace DevExpress.XtraGrid.Views.Grid
             OptionsView = new GridOptionsView(this);
         }
 
-        public GridControl GridControl { get; set; }
+        public GridControl GridControl { get; internal set; }
         public GridColumnCollection Columns { get; }
         public GridOptionsView OptionsView { get; }
-        public GroupFooterShowMode GroupFooterShowMode { get; set; } = GroupFooterShowMode.VisibleIfExpanded;
+        public GroupFooterShowMode GroupFooterShowMode { get; set; }
         public List<GridGroupSummaryItem> GroupSummary { get; } = new List<GridGroupSummaryItem>();
         public List<StyleFormatCondition> FormatConditions { get; } = new List<StyleFormatCondition>();
 
@@ -264,7 +260,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         private DataView Rows => (GridControl?.DataSource as DataTable)?.DefaultView;
 
-        public int RowCount => Rows?.Count ?? 0;
+        internal int RowCount => Rows?.Count ?? 0;
 
         public string GetRowCellDisplayText(int rowHandle, GridColumn column) => column.DisplayFormat.Format(Rows[rowHandle][column.FieldName]);
 
@@ -340,7 +336,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             using (var stream = File.OpenRead(xmlFile)) RestoreLayoutFromStream(stream);
         }
 
-        /// <summary>An HTML table of the visible columns and rows, which spreadsheet programs open as a sheet.</summary>
+        /// <summary>An HTML table of the visible columns and raw values, which spreadsheet programs open as a sheet.</summary>
         public void ExportToXls(string filePath, XlsExportOptions options)
         {
             var columns = VisibleColumns.ToList();
@@ -351,8 +347,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 html.Append("</tr>\n<tr>");
                 foreach (GridColumn column in columns)
                 {
-                    object value = Rows[row][column.FieldName];
-                    string text = options.TextExportMode == TextExportMode.Value ? Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture) : GetRowCellDisplayText(row, column);
+                    string text = Convert.ToString(Rows[row][column.FieldName], System.Globalization.CultureInfo.InvariantCulture);
                     html.Append("<td>" + WebUtility.HtmlEncode(text) + "</td>");
                 }
             }

@@ -53,7 +53,7 @@ namespace DevExpress.Utils
 
 namespace DevExpress.Data
 {
-    public enum SummaryItemType { Sum, Min, Max, Count, Average, Custom, None }
+    public enum SummaryItemType { Sum, Average, None }
 }
 
 namespace DevExpress.XtraExport
@@ -68,11 +68,11 @@ namespace DevExpress.XtraExport
 
 namespace DevExpress.XtraPrinting
 {
-    public enum TextExportMode { Value, Text }
+    public enum TextExportMode { Value }
 
     public class XlsExportOptions
     {
-        public XlsExportOptions(TextExportMode textExportMode) { TextExportMode = textExportMode; }
-        public TextExportMode TextExportMode { get; }
+        /// <summary>The export writes raw values, as TextExportMode.Value asks.</summary>
+        public XlsExportOptions(TextExportMode textExportMode) { }
     }
 }

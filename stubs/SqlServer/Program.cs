@@ -34,7 +34,6 @@ class Tds(NetworkStream stream, string file)
         var db = new SqliteConnection("Data Source=" + file);
         db.Open();
         db.CreateFunction("getdate", () => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"));
-        db.CreateFunction("convert", (string type, object value) => Convert(type, value, 0));
         db.CreateFunction("convert", (string type, object value, long style) => Convert(type, value, style));
         return db;
     }
@@ -48,7 +47,6 @@ class Tds(NetworkStream stream, string file)
             return (style == 104 ? DateTime.ParseExact(text, "dd.MM.yyyy", CultureInfo.InvariantCulture) : DateTime.Parse(text, CultureInfo.InvariantCulture)).ToString("yyyy-MM-dd HH:mm:ss.fff");
         if (type.Contains("char"))
             return style == 104 ? DateTime.Parse(text, CultureInfo.InvariantCulture).ToString("dd.MM.yyyy") : text;
-        if (type.Contains("int")) return System.Convert.ToInt64(value, CultureInfo.InvariantCulture);
         return value;
     }
 
@@ -157,34 +155,29 @@ class Tds(NetworkStream stream, string file)
         Execute((string)values[0].Item2, values.Skip(2).ToList(), 0xFE);
     }
 
+    /// <summary>The value of an RPC parameter: int (INTN) or nvarchar, up to nvarchar(max) in chunks.</summary>
     static object Value(BinaryReader r)
     {
         byte type = r.ReadByte();
         switch (type)
         {
-            case 0x26: case 0x6D: case 0x68:
+            case 0x26:
                 r.ReadByte();
                 int size = r.ReadByte();
                 byte[] b = r.ReadBytes(size);
-                return size == 0 ? null : type == 0x6D ? BitConverter.ToDouble(b) : size == 8 ? BitConverter.ToInt64(b) : size == 4 ? BitConverter.ToInt32(b) : size == 2 ? BitConverter.ToInt16(b) : b[0];
-            case 0xE7: case 0xEF: case 0xA7: case 0xAF:
+                return size == 0 ? null : size == 8 ? BitConverter.ToInt64(b) : size == 4 ? BitConverter.ToInt32(b) : size == 2 ? BitConverter.ToInt16(b) : b[0];
+            case 0xE7:
                 int max = r.ReadUInt16();
                 r.ReadBytes(5);
-                Encoding encoding = type >= 0xE7 ? Encoding.Unicode : Encoding.Latin1;
                 if (max != 0xFFFF)
                 {
                     int length = r.ReadUInt16();
-                    return length == 0xFFFF ? null : encoding.GetString(r.ReadBytes(length));
+                    return length == 0xFFFF ? null : Encoding.Unicode.GetString(r.ReadBytes(length));
                 }
                 if (r.ReadUInt64() == ulong.MaxValue) return null;
                 var plp = new MemoryStream();
                 for (int chunk; (chunk = r.ReadInt32()) > 0;) plp.Write(r.ReadBytes(chunk));
-                return encoding.GetString(plp.ToArray());
-            case 0x63: case 0x23:
-                r.ReadInt32();
-                r.ReadBytes(5);
-                int textLength = r.ReadInt32();
-                return textLength == -1 ? null : (type == 0x63 ? Encoding.Unicode : Encoding.Latin1).GetString(r.ReadBytes(textLength));
+                return Encoding.Unicode.GetString(plp.ToArray());
             default:
                 throw new NotSupportedException("TDS type 0x" + type.ToString("X2"));
         }
@@ -240,7 +233,7 @@ class Tds(NetworkStream stream, string file)
         }
     }
 
-    /// <summary>COLMETADATA and the ROWs: whole numbers as bigint (int where declared), reals as float, the rest as nvarchar(max).</summary>
+    /// <summary>COLMETADATA and the ROWs: whole numbers as bigint (int where declared), the rest as nvarchar(max).</summary>
     void Columns(SqliteDataReader reader, List<object[]> table)
     {
         int n = reader.FieldCount;
@@ -250,11 +243,10 @@ class Tds(NetworkStream stream, string file)
         for (int i = 0; i < n; i++)
         {
             var present = table.Select(row => row[i]).Where(v => v is not DBNull).ToList();
-            types[i] = present.Count > 0 && present.All(v => v is long) ? (reader.GetDataTypeName(i).Equals("int", StringComparison.OrdinalIgnoreCase) ? 'i' : 'l')
-                : present.Count > 0 && present.All(v => v is double || v is long) ? 'f' : 's';
+            types[i] = present.Count > 0 && present.All(v => v is long) ? (reader.GetDataTypeName(i).Equals("int", StringComparison.OrdinalIgnoreCase) ? 'i' : 'l') : 's';
             _out.Write([0, 0, 0, 0, 1, 0]);
             if (types[i] == 's') _out.Write([0xE7, 0xFF, 0xFF, .. Collation]);
-            else _out.Write([types[i] == 'f' ? (byte)0x6D : (byte)0x26, types[i] == 'i' ? (byte)4 : (byte)8]);
+            else _out.Write([0x26, types[i] == 'i' ? (byte)4 : (byte)8]);
             BVarChar(_out, reader.GetName(i));
         }
         foreach (object[] row in table)
@@ -266,13 +258,12 @@ class Tds(NetworkStream stream, string file)
                 if (types[i] == 's')
                 {
                     if (v is DBNull) { _out.Write(BitConverter.GetBytes(ulong.MaxValue)); continue; }
-                    byte[] text = Encoding.Unicode.GetBytes(v is byte[] b ? System.Convert.ToBase64String(b) : System.Convert.ToString(v, CultureInfo.InvariantCulture));
+                    byte[] text = Encoding.Unicode.GetBytes(System.Convert.ToString(v, CultureInfo.InvariantCulture));
                     _out.Write(BitConverter.GetBytes((ulong)text.Length));
                     if (text.Length > 0) { _out.Write(BitConverter.GetBytes(text.Length)); _out.Write(text); }
                     _out.Write(BitConverter.GetBytes(0));
                 }
                 else if (v is DBNull) _out.WriteByte(0);
-                else if (types[i] == 'f') { _out.WriteByte(8); _out.Write(BitConverter.GetBytes(System.Convert.ToDouble(v))); }
                 else if (types[i] == 'i') { _out.WriteByte(4); _out.Write(BitConverter.GetBytes((int)(long)v)); }
                 else { _out.WriteByte(8); _out.Write(BitConverter.GetBytes((long)v)); }
             }
