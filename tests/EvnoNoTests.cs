@@ -136,7 +136,7 @@ namespace Tests
             GridView view = Grid();
             view.Columns["Quantity"].Visible = false;
             DevExpressHelper.CopyData(view);
-            string text = Clipboard.GetText().TrimEnd('\0');
+            string text = Clipboard.GetText();
             Assert.Equal("Name\tAmount\tRate" + Environment.NewLine + "Ana\t1234.5\t0.125" + Environment.NewLine + "Rui\t-20\t0.5" + Environment.NewLine, text);
         }
 

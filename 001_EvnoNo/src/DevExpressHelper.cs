@@ -63,9 +63,7 @@ namespace EvnoNo
             GridViewExportLink exportLink = (GridViewExportLink)gridView.CreateExportLink(exportTxtProvider);
             exportLink.ExportTo(true);
 
-            // GetBuffer returns the whole internal buffer, which can be longer than the written
-            // data. The string may end in trailing NUL characters.
-            var data = encoding.GetString(memoryStream.GetBuffer());
+            var data = encoding.GetString(memoryStream.ToArray());
             Clipboard.SetDataObject(data);
             memoryStream.Close();
         }
@@ -273,8 +271,8 @@ namespace EvnoNo
         }
 
         /// <summary>
-        /// Returns a byte[] for storage. GetBuffer still works after Close. The array can have
-        /// unused trailing bytes beyond the layout data.
+        /// Returns a byte[] for storage, holding only the layout data. ToArray still works after
+        /// Close.
         /// </summary>
         public static object SaveLayoutToStream(GridView gridView)
         {
@@ -283,7 +281,7 @@ namespace EvnoNo
                 gridView.SaveLayoutToStream(MemoryStream);
                 MemoryStream.Close();
 
-                return MemoryStream.GetBuffer();
+                return MemoryStream.ToArray();
             }
         }
 
@@ -303,14 +301,16 @@ namespace EvnoNo
 
         public static string SaveLayoutToXml(GridView gridView)
         {
-            // The layout goes through a temp file named with the .xml extension. The file is not
-            // deleted afterwards.
+            // The layout goes through a temp file named with the .xml extension. Both it and the
+            // empty .tmp file that reserved its name are deleted afterwards.
             string TempFileName = System.IO.Path.GetTempFileName();
             TempFileName = System.IO.Path.ChangeExtension(TempFileName, ".xml");
             gridView.SaveLayoutToXml(TempFileName);
 
             XmlDocument XmlDocument = new XmlDocument();
             XmlDocument.Load(TempFileName);
+            System.IO.File.Delete(TempFileName);
+            System.IO.File.Delete(System.IO.Path.ChangeExtension(TempFileName, ".tmp"));
 
             return XmlDocument.InnerXml;
         }
@@ -326,6 +326,8 @@ namespace EvnoNo
             XmlDocument.Save(TempFileName);
 
             gridView.RestoreLayoutFromXml(TempFileName);
+            System.IO.File.Delete(TempFileName);
+            System.IO.File.Delete(System.IO.Path.ChangeExtension(TempFileName, ".tmp"));
         }
 
         public static void ExportToExcel(GridView gridView)
@@ -365,7 +367,7 @@ namespace EvnoNo
             condition.Condition = DevExpress.XtraGrid.FormatConditionEnum.Less;
             condition.Value1 = 0;
 
-            (column.View as GridView).FormatConditions.AddRange(new StyleFormatCondition[] { condition });
+            column.View.FormatConditions.AddRange(new StyleFormatCondition[] { condition });
 
             // The column is set after the condition is added to the view. Setting it before works
             // too.

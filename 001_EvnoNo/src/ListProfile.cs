@@ -180,23 +180,24 @@ namespace EvnoNo
                 ListProfileDataSet listLayoutDataSet = GetListLayouts( sqlConnection, ownerWindow, logFile, product
                     , list );
 
-                LoadLayoutXtraForm loadLayoutForm = new LoadLayoutXtraForm( )
-                                                    {
-                                                        Layouts = GetProfiles( listLayoutDataSet )
-                                                    };
+                using ( LoadLayoutXtraForm loadLayoutForm = new LoadLayoutXtraForm( )
+                                                            {
+                                                                Layouts = GetProfiles( listLayoutDataSet )
+                                                            } )
+                {
+                    // Cancelling the dialog returns an empty string, so callers cannot tell a cancel
+                    // apart from a failure caught below.
+                    if ( loadLayoutForm.ShowDialog( ) != DialogResult.OK ) return "";
 
-                // Cancelling the dialog returns an empty string, so callers cannot tell a cancel
-                // apart from a failure caught below.
-                if ( loadLayoutForm.ShowDialog( ) != DialogResult.OK ) return "";
+                    // FindByListName looks the row up by (List, Name). The name comes from the same
+                    // data set that filled the dialog, so a row is expected. If none is found, the
+                    // exception ends in the catch below and no message is shown.
+                    string xmlProfile = listLayoutDataSet.ListProfile.FindByListName( list
+                        , loadLayoutForm.LayoutName ).XmlProfile;
+                    DevExpressHelper.RestoreLayoutFromXml( gridView, xmlProfile );
 
-                // FindByListName looks the row up by (List, Name). The name comes from the same
-                // data set that filled the dialog, so a row is expected. If none is found, the
-                // exception ends in the catch below and no message is shown.
-                string xmlProfile = listLayoutDataSet.ListProfile.FindByListName( list
-                    , loadLayoutForm.LayoutName ).XmlProfile;
-                DevExpressHelper.RestoreLayoutFromXml( gridView, xmlProfile );
-
-                return loadLayoutForm.LayoutName;
+                    return loadLayoutForm.LayoutName;
+                }
             }
             catch ( Exception )
             {
@@ -219,17 +220,18 @@ namespace EvnoNo
                 ListProfileDataSet listLayoutDataSet = GetListLayouts( sqlConnection, ownerWindow, logFile, product
                     , list );
 
-                SaveLayoutXtraForm saveLayoutForm = new SaveLayoutXtraForm( )
-                                                    {
-                                                        OwnerWindow = ownerWindow, 
-                                                        Layouts = GetProfiles( listLayoutDataSet )
-                                                    };
+                using ( SaveLayoutXtraForm saveLayoutForm = new SaveLayoutXtraForm( )
+                                                            {
+                                                                OwnerWindow = ownerWindow, 
+                                                                Layouts = GetProfiles( listLayoutDataSet )
+                                                            } )
+                {
+                    if ( saveLayoutForm.ShowDialog( ) != DialogResult.OK ) return "";
 
-                if ( saveLayoutForm.ShowDialog( ) != DialogResult.OK ) return "";
+                    SaveProfile( sqlConnection, list, saveLayoutForm.LayoutName, xmlProfile, ownerWindow, logFile, product );
 
-                SaveProfile( sqlConnection, list, saveLayoutForm.LayoutName, xmlProfile, ownerWindow, logFile, product );
-
-                return saveLayoutForm.LayoutName;
+                    return saveLayoutForm.LayoutName;
+                }
             }
             catch ( Exception )
             {

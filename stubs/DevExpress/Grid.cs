@@ -308,11 +308,10 @@ namespace DevExpress.XtraGrid.Views.Grid
                     new XAttribute("VisibleIndex", c.VisibleIndex), new XAttribute("Width", c.Width)))).Save(stream);
         }
 
-        /// <summary>Reads what SaveLayoutToStream wrote; unused zero bytes after it are ignored.</summary>
+        /// <summary>Reads what SaveLayoutToStream wrote.</summary>
         public void RestoreLayoutFromStream(Stream stream)
         {
-            string text = new StreamReader(stream).ReadToEnd().TrimEnd('\0');
-            XElement layout = XElement.Parse(text);
+            XElement layout = XElement.Load(stream);
             BeginInit();
             OptionsView.ShowGroupPanel = (bool)layout.Attribute("ShowGroupPanel");
             OptionsView.ShowFooter = (bool)layout.Attribute("ShowFooter");
