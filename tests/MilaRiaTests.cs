@@ -62,6 +62,7 @@ namespace Tests
             Assert.Contains("Copy 2 Duplicado", pdfs[1]);
             Assert.Contains("Copy 3 Triplicado", pdfs[2]);
             Assert.Contains("Item Pear", pdfs[2]);
+            Assert.Equal(3, Printed(3, manager.Print).Count);
 
             manager = new PrintManager { ReportFile = Template("Copy {?CopyNumber} {?CopyName}.\nItem {Items.Name}\n"), DataSource = Items(), NumberOfCopies = 1, PaperOrientation = CrystalDecisions.Shared.PaperOrientation.Landscape };
             pdfs = Printed(1, manager.Print);
@@ -93,9 +94,13 @@ namespace Tests
             Assert.Contains("Key 7 seven", pdf);
 
             string shown = null;
-            Ui.Answer(() => new PrintManager { ReportFile = report }.PrintPreviewDatabaseLogon(connection.UserID, connection.Password, connection.DataSource, connection.InitialCatalog,
-                new PrintManagerParameter("Title", "Preview")), form => { shown = ((PrintPreviewXtraForm)form).CrystalReportViewer.Text; form.Close(); });
+            object document = null;
+            var manager = new PrintManager { ReportFile = report };
+            Ui.Answer(() => manager.PrintPreviewDatabaseLogon(connection.UserID, connection.Password, connection.DataSource, connection.InitialCatalog,
+                new PrintManagerParameter("Title", "Preview")), form => { shown = ((PrintPreviewXtraForm)form).CrystalReportViewer.Text; document = ((PrintPreviewXtraForm)form).CrystalReportViewer.ReportSource; form.Close(); });
             Assert.Equal("Preview" + Environment.NewLine + "Key 7 seven", shown);
+            manager.Dispose();
+            Assert.False(((CrystalDecisions.CrystalReports.Engine.ReportDocument)document).IsLoaded);
         }
 
         [Fact]
@@ -104,6 +109,8 @@ namespace Tests
             var form = new PrintPreviewXtraForm();
             form.Setup(Items(), Template("Items\n- {Items.Name}\n"));
             Assert.Equal("Items" + Environment.NewLine + "- Apple" + Environment.NewLine + "- Pear", form.CrystalReportViewer.Text);
+            form.Dispose();
+            Assert.False(((CrystalDecisions.CrystalReports.Engine.ReportDocument)form.CrystalReportViewer.ReportSource).IsLoaded);
         }
 
         [Fact]

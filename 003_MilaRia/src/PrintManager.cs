@@ -12,9 +12,9 @@ namespace MilaRia
     /// <summary>
     /// Loads a report template once per instance and prints it, either from a pushed DataSet or by
     /// logging each table on to a database. Parameter lookups are cached per instance, so one
-    /// instance is meant for one loaded report document.
+    /// instance is meant for one loaded report document, which Dispose closes.
     /// </summary>
-    public class PrintManager
+    public class PrintManager : IDisposable
     {
         private DataSet _dataSource;
         private string _reportFile;
@@ -111,16 +111,14 @@ namespace MilaRia
             SetReportDocument();
             InitParameters();
             // Per-copy printing sends each copy as a separate job with its own copy number and
-            // name. Otherwise the count is forced to 1, so a NumberOfCopies above 1 without
-            // multi-copy support prints a single copy.
+            // name, and returns. Otherwise the count is forced to 1, so a NumberOfCopies above 1
+            // without multi-copy support prints a single copy.
             if (_allowMultipleCopies && CanPrintMultipleCopies())
+            {
                 PrintMultipleCopies();
-            else
-                _printerSettings.Copies = 1;
-            // PrintMultipleCopies decrements Copies to 0, so this return stops a second print
-            // after the loop. Example: with 3 copies the loop prints 3 jobs and leaves Copies at
-            // 0.
-            if (_printerSettings.Copies == 0) return;
+                return;
+            }
+            _printerSettings.Copies = 1;
             _reportDocument.PrintToPrinter(_printerSettings.Copies, _printerSettings.Collate,
                                            _printerSettings.FromPage, _printerSettings.ToPage);
         }
@@ -162,10 +160,11 @@ namespace MilaRia
             }
 
             if (_allowMultipleCopies && CanPrintMultipleCopies())
+            {
                 PrintMultipleCopies();
-            else
-                _printerSettings.Copies = 1;
-            if (_printerSettings.Copies == 0) return;
+                return;
+            }
+            _printerSettings.Copies = 1;
             _reportDocument.PrintToPrinter(_printerSettings.Copies, _printerSettings.Collate,
                                            _printerSettings.FromPage, _printerSettings.ToPage);
         }
@@ -191,9 +190,18 @@ namespace MilaRia
                 ResetParameters();
             }
 
-            PrintPreviewXtraForm pForm = new PrintPreviewXtraForm();
-            pForm.Setup(_reportDocument);
-            pForm.ShowDialog();
+            using (PrintPreviewXtraForm pForm = new PrintPreviewXtraForm())
+            {
+                pForm.Setup(_reportDocument);
+                pForm.ShowDialog();
+            }
+        }
+
+        public void Dispose()
+        {
+            if (_reportDocument == null) return;
+            _reportDocument.Close();
+            _reportDocument.Dispose();
         }
 
         public string GetDefaultPrinterName()
@@ -310,15 +318,13 @@ namespace MilaRia
 
         private void PrintMultipleCopies()
         {
-            // The count is captured first because the loop body decrements Copies, and the loop
-            // ends with Copies at 0.
+            // Copies is left as it is, so a later Print prints the same number of copies.
             short tn = _printerSettings.Copies;
             for (short cn = 1; cn <= tn; cn++)
             {
                 SetCopyNumber(cn);
                 _reportDocument.PrintToPrinter(1, _printerSettings.Collate,
                                                _printerSettings.FromPage, _printerSettings.ToPage);
-                _printerSettings.Copies -= 1;
             }
             ResetParameters();
         }
@@ -335,7 +341,6 @@ namespace MilaRia
                     SetParameters(parameters);
                 _reportDocument.PrintToPrinter(1, _printerSettings.Collate,
                                                _printerSettings.FromPage, _printerSettings.ToPage);
-                _printerSettings.Copies -= 1;
             }
             ResetParameters();
         }
@@ -405,10 +410,11 @@ namespace MilaRia
             }
 
             if (_allowMultipleCopies && CanPrintMultipleCopies())
+            {
                 PrintMultipleCopies(parameters);
-            else
-                _printerSettings.Copies = 1;
-            if (_printerSettings.Copies == 0) return;
+                return;
+            }
+            _printerSettings.Copies = 1;
 
             // Caller parameters are applied only on the single-print path, because the multi-copy
             // path already applied them to each copy.
@@ -444,9 +450,11 @@ namespace MilaRia
             if (parameters.Length > 0)
                 SetParameters(parameters);
 
-            PrintPreviewXtraForm pForm = new PrintPreviewXtraForm();
-            pForm.Setup(_reportDocument);
-            pForm.ShowDialog();
+            using (PrintPreviewXtraForm pForm = new PrintPreviewXtraForm())
+            {
+                pForm.Setup(_reportDocument);
+                pForm.ShowDialog();
+            }
         }
     }
 }

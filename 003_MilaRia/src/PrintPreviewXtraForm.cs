@@ -10,6 +10,7 @@ namespace MilaRia
     public class PrintPreviewXtraForm : XtraForm
     {
         private System.ComponentModel.IContainer components = null;
+        private ReportDocument _ownReportDocument;
 
         public CrystalReportViewer CrystalReportViewer
         {
@@ -22,11 +23,12 @@ namespace MilaRia
         }
 
         /// <summary>
-        /// Builds its own report document from a file and data, independent of PrintManager.
+        /// Builds its own report document from a file and data, independent of PrintManager. The
+        /// form closes and disposes that document when it is disposed.
         /// </summary>
         public void Setup(DataSet data, string reportFilePath)
         {
-            ReportDocument rep = new ReportDocument();
+            ReportDocument rep = _ownReportDocument = new ReportDocument();
             rep.Load(reportFilePath);
             rep.SetDataSource(data);
             crystalReportViewer.ReportSource = rep;
@@ -42,13 +44,19 @@ namespace MilaRia
         }
 
         /// <summary>
-        /// Disposes only the designer container. The viewer's report source is not disposed here.
+        /// Disposes the designer container and the report document built by Setup from a file.
+        /// A caller's document given to Setup is not disposed here.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && (_ownReportDocument != null))
+            {
+                _ownReportDocument.Close();
+                _ownReportDocument.Dispose();
             }
             base.Dispose(disposing);
         }

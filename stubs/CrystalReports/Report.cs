@@ -90,7 +90,7 @@ namespace CrystalDecisions.CrystalReports.Engine
         }
     }
 
-    public class ReportDocument
+    public class ReportDocument : IDisposable
     {
         private static readonly Regex Field = new Regex(@"\{(\w+)\.(\w+)\}");
         private static readonly Regex Parameter = new Regex(@"\{\?(\w+)\}");
@@ -102,12 +102,14 @@ namespace CrystalDecisions.CrystalReports.Engine
         public ParameterFields ParameterFields { get; } = new ParameterFields();
         public Database Database { get; } = new Database();
         public PrintOptions PrintOptions { get; } = new PrintOptions();
+        public bool IsLoaded { get; private set; }
 
         /// <summary>Reads the template; the parameters and tables it names become its ParameterFields and Database.Tables.</summary>
         public void Load(string filename)
         {
             _lines = File.ReadAllLines(filename);
             _name = Path.GetFileNameWithoutExtension(filename);
+            IsLoaded = true;
             foreach (string name in _lines.SelectMany(l => Parameter.Matches(l).Cast<Match>()).Select(m => m.Groups[1].Value).Distinct())
                 ParameterFields.Add(new ParameterField { Name = name });
             foreach (string name in _lines.SelectMany(l => Field.Matches(l).Cast<Match>()).Select(m => m.Groups[1].Value).Distinct())
@@ -115,6 +117,16 @@ namespace CrystalDecisions.CrystalReports.Engine
         }
 
         public void SetDataSource(DataSet dataSet) => _dataSource = dataSet;
+
+        /// <summary>Lets go of the template and its data.</summary>
+        public void Close()
+        {
+            _lines = new string[0];
+            _dataSource = null;
+            IsLoaded = false;
+        }
+
+        public void Dispose() => Close();
 
         private DataTable Rows(Table table)
         {
