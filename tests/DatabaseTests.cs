@@ -146,6 +146,7 @@ namespace Tests
                 _data.PrepareCommand(transaction, "delete from ObdaZo where Info = @Info", Info()));
             _data.ExecuteNonQuery(transaction, "insert into ObdaZo(Info, KeyValue) values (@Info, @KeyValue)", new SqlParameter("Info", 4), new SqlParameter("KeyValue", "four"));
             Assert.Equal(new[] { 1, 3, 4 }, _data.ExecuteArray<int>(transaction, "select Info from ObdaZo order by Info"));
+            Assert.Equal(new int?[] { 1, null, 4 }, _data.ExecuteArray<int?>(transaction, "select case when Info = 3 then null else Info end from ObdaZo order by Info"));
             Assert.Equal(new[] { "uno" }, _data.ExecuteStringList(transaction, "select KeyValue from ObdaZo where Info = @Info", new SqlParameter("Info", 1)));
             Assert.Equal("none", _data.ExecuteScalar(transaction, "none", "select KeyValue from ObdaZo where Info = 2"));
             transaction.Commit();

@@ -36,18 +36,20 @@ namespace BelbeRel
         
         /// <summary>
         /// Convert.ChangeType cannot target Nullable&lt;T&gt; directly, so the value is converted
-        /// to the underlying type first, e.g. an Int64 value 5 becomes int 5 and then int? 5.
+        /// to the underlying type first, e.g. an Int64 value 5 becomes int 5 and then int? 5. A
+        /// DBNull value becomes null.
         /// </summary>
         private static T SafeConvert<T>(object value)
         {
             if (typeof(T).IsGenericType && typeof(T).GetGenericTypeDefinition() == typeof(Nullable<>))
             {
+                if (Convert.IsDBNull(value)) return default(T);
                 var conv = new NullableConverter(typeof(T));
                 var cValue = Convert.ChangeType(value, conv.UnderlyingType);
                 return (T)conv.ConvertFrom(cValue);
             }
             // Throws InvalidCastException or FormatException when the value cannot convert to T,
-            // and DBNull reaches here from ExecuteArray.
+            // as DBNull does when it reaches here from ExecuteArray.
             return (T) Convert.ChangeType(value, typeof (T));
         }
 
