@@ -16,7 +16,7 @@ services() {
   lpadmin -d PDF
   dotnet build stubs/SqlServer -nologo -v q
   dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll "$(mktemp -d)/BRATAZA.db" 1433 \
-    001_EvnoNo/sql/BRATAZAListProfile.sql 002_ObdaZo/sql/ObdaZo.sql & SQL=$!
+    EvnoNo/sql/BRATAZAListProfile.sql ObdaZo/sql/ObdaZo.sql & SQL=$!
   trap 'kill $SQL ${XVFB:-} 2>/dev/null' EXIT
   for _ in $(seq 100); do (echo > /dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 0.3; done
 }

@@ -120,7 +120,7 @@ namespace Tests
             }
             finally
             {
-                Execute(File.ReadAllText("../../../../002_ObdaZo/sql/ObdaZo.sql"));
+                Execute(File.ReadAllText("../../../../ObdaZo/sql/ObdaZo.sql"));
             }
         }
 
