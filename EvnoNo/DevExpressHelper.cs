@@ -53,7 +53,6 @@ namespace EvnoNo
         public static void CopyData(GridView gridView)
         {
             MemoryStream memoryStream = new MemoryStream();
-            Encoding encoding = Encoding.UTF8;
 
             ExportTxtProvider exportTxtProvider = new ExportTxtProvider(memoryStream)
             {
@@ -63,8 +62,7 @@ namespace EvnoNo
             GridViewExportLink exportLink = (GridViewExportLink)gridView.CreateExportLink(exportTxtProvider);
             exportLink.ExportTo(true);
 
-            var data = encoding.GetString(memoryStream.ToArray());
-            Clipboard.SetDataObject(data);
+            Clipboard.SetDataObject(Encoding.UTF8.GetString(memoryStream.ToArray()));
             memoryStream.Close();
         }
 
@@ -276,12 +274,12 @@ namespace EvnoNo
         /// </summary>
         public static object SaveLayoutToStream(GridView gridView)
         {
-            using (MemoryStream MemoryStream = new MemoryStream())
+            using (MemoryStream memoryStream = new MemoryStream())
             {
-                gridView.SaveLayoutToStream(MemoryStream);
-                MemoryStream.Close();
+                gridView.SaveLayoutToStream(memoryStream);
+                memoryStream.Close();
 
-                return MemoryStream.ToArray();
+                return memoryStream.ToArray();
             }
         }
 
@@ -289,13 +287,13 @@ namespace EvnoNo
         {
             // Accepts only byte arrays, e.g. a database value or the output of SaveLayoutToStream.
             // Null, DBNull and empty arrays leave the layout as it is.
-            if (!(value is byte[])) return;
-            if (((byte[])value).Length == 0) return;
+            if (!(value is byte[] layout)) return;
+            if (layout.Length == 0) return;
 
-            using (MemoryStream MemoryStream = new MemoryStream((byte[])value))
+            using (MemoryStream memoryStream = new MemoryStream(layout))
             {
-                gridView.RestoreLayoutFromStream(MemoryStream);
-                MemoryStream.Close();
+                gridView.RestoreLayoutFromStream(memoryStream);
+                memoryStream.Close();
             }
         }
 
@@ -303,42 +301,42 @@ namespace EvnoNo
         {
             // The layout goes through a temp file named with the .xml extension. Both it and the
             // empty .tmp file that reserved its name are deleted afterwards.
-            string TempFileName = System.IO.Path.GetTempFileName();
-            TempFileName = System.IO.Path.ChangeExtension(TempFileName, ".xml");
-            gridView.SaveLayoutToXml(TempFileName);
+            string tempFileName = System.IO.Path.GetTempFileName();
+            tempFileName = System.IO.Path.ChangeExtension(tempFileName, ".xml");
+            gridView.SaveLayoutToXml(tempFileName);
 
-            XmlDocument XmlDocument = new XmlDocument();
-            XmlDocument.Load(TempFileName);
-            System.IO.File.Delete(TempFileName);
-            System.IO.File.Delete(System.IO.Path.ChangeExtension(TempFileName, ".tmp"));
+            XmlDocument xmlDocument = new XmlDocument();
+            xmlDocument.Load(tempFileName);
+            System.IO.File.Delete(tempFileName);
+            System.IO.File.Delete(System.IO.Path.ChangeExtension(tempFileName, ".tmp"));
 
-            return XmlDocument.InnerXml;
+            return xmlDocument.InnerXml;
         }
 
         public static void RestoreLayoutFromXml(GridView gridView, string xmlLayout)
         {
-            string TempFileName = System.IO.Path.GetTempFileName();
-            TempFileName = System.IO.Path.ChangeExtension(TempFileName, ".xml");
+            string tempFileName = System.IO.Path.GetTempFileName();
+            tempFileName = System.IO.Path.ChangeExtension(tempFileName, ".xml");
 
-            XmlDocument XmlDocument = new XmlDocument();
+            XmlDocument xmlDocument = new XmlDocument();
             // Invalid XML throws here, before the grid layout is touched.
-            XmlDocument.InnerXml = xmlLayout;
-            XmlDocument.Save(TempFileName);
+            xmlDocument.InnerXml = xmlLayout;
+            xmlDocument.Save(tempFileName);
 
-            gridView.RestoreLayoutFromXml(TempFileName);
-            System.IO.File.Delete(TempFileName);
-            System.IO.File.Delete(System.IO.Path.ChangeExtension(TempFileName, ".tmp"));
+            gridView.RestoreLayoutFromXml(tempFileName);
+            System.IO.File.Delete(tempFileName);
+            System.IO.File.Delete(System.IO.Path.ChangeExtension(tempFileName, ".tmp"));
         }
 
         public static void ExportToExcel(GridView gridView)
         {
-            string TempFileName = System.IO.Path.GetTempFileName();
-            TempFileName = System.IO.Path.ChangeExtension(TempFileName, ".xls");
+            string tempFileName = System.IO.Path.GetTempFileName();
+            tempFileName = System.IO.Path.ChangeExtension(tempFileName, ".xls");
             // TextExportMode.Value writes raw cell values, not the display text. The file is then
             // opened with whatever program is registered for .xls.
-            gridView.ExportToXls(TempFileName, new XlsExportOptions(TextExportMode.Value));
+            gridView.ExportToXls(tempFileName, new XlsExportOptions(TextExportMode.Value));
 
-            System.Diagnostics.Process.Start(TempFileName);
+            System.Diagnostics.Process.Start(tempFileName);
         }
 
         /// <summary>
@@ -352,7 +350,7 @@ namespace EvnoNo
             column.View.GridControl.BeginInit();
 
             // The footer is switched on only when the view is a GridView.
-            if (column.View as GridView != null) (column.View as GridView).OptionsView.ShowFooter = true;
+            if (column.View is GridView gridView) gridView.OptionsView.ShowFooter = true;
 
             column.DisplayFormat.FormatString = "n2";
             column.DisplayFormat.FormatType = FormatType.Numeric;
