@@ -319,10 +319,10 @@ namespace MilaRia
         private void PrintMultipleCopies()
         {
             // Copies is left as it is, so a later Print prints the same number of copies.
-            short tn = _printerSettings.Copies;
-            for (short cn = 1; cn <= tn; cn++)
+            short copies = _printerSettings.Copies;
+            for (short copyNumber = 1; copyNumber <= copies; copyNumber++)
             {
-                SetCopyNumber(cn);
+                SetCopyNumber(copyNumber);
                 _reportDocument.PrintToPrinter(1, _printerSettings.Collate,
                                                _printerSettings.FromPage, _printerSettings.ToPage);
             }
@@ -331,10 +331,10 @@ namespace MilaRia
 
         private void PrintMultipleCopies(PrintManagerParameter[] parameters)
         {
-            short tn = _printerSettings.Copies;
-            for (short cn = 1; cn <= tn; cn++)
+            short copies = _printerSettings.Copies;
+            for (short copyNumber = 1; copyNumber <= copies; copyNumber++)
             {
-                SetCopyNumber(cn);
+                SetCopyNumber(copyNumber);
                 // Caller parameters are applied after the copy parameters, so a caller value named
                 // CopyNumber or CopyName wins for that copy.
                 if (parameters.Length > 0)
